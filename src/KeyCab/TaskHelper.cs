@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Quarolix.KeyCab
+{
+	class TaskHelper
+	{
+	}
+}
