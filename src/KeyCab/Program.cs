@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using System.Security.Cryptography;
-using CheckOutProcess;
+using Quarolix.KeyCab.Driver;
 using Quarolix.KeyCab.Tes;
 
 namespace Quarolix.KeyCab
@@ -16,7 +16,7 @@ namespace Quarolix.KeyCab
 		{
 			if (mutex.WaitOne(TimeSpan.Zero, true))
 			{
-				CheckOutProcess.CheckOutProcess.Log += m => { };
+				CheckOutProcess.Log += m => { };
 				TESConnection.Log += m => { };
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);

@@ -1,6 +1,5 @@
 namespace Quarolix.KeyCab
 {
-    using Common;
     partial class RegisterWizard
     {
         /// <summary>

@@ -1,4 +1,3 @@
-using Quarolix.Common;
 using Quarolix.KeyCab.Tes;
 using System;
 using System.Collections.Generic;

@@ -20,8 +20,12 @@ namespace Quarolix.BLED112.CLARC
             base.Dispose(disposing);
         }
 
+        /// <summary>The link the last remote arrived on, where KeycabService.CreateAsync finds it.</summary>
+        public byte Connection { get; private set; }
+
         private void BLEDongle_NewConnection(object sender, StatusEventArgs args)
         {
+            Connection = args.connection;
         }
 
         /// <summary>

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Quarolix.BLED112;
+using Quarolix.BLED112.CLARC;
+using Solbevio;
+using Solbevio.BLE.Events.ATTClient;
+using Xunit;
+
+namespace Quarolix.KeyCab.Tests
+{
+	[Collection("stand-ins")]
+	public class BleTests
+	{
+		private readonly StandIns standIns;
+		public BleTests(StandIns standIns) { this.standIns = standIns; }
+
+		[Fact]
+		public async Task WaitForDeviceReturnsThePressedRemotesDetails()
+		{
+			using (var dongle = new CarelockAceRemoteControlDongle())
+			{
+				dongle.Attach();
+				await dongle.SetupAsync();
+				var waiting = dongle.WaitForDevice(new CancellationTokenSource(15000).Token);
+				standIns.Press("CLARC0006");
+				var info = await waiting;
+				await dongle.DisconnectAllAsync();
+
+				Assert.Equal("CLARC0006 - C0FFEE000006 - 1.3.0 - 2990 mV", info.ToString());
+				Assert.False(info.BatteryLow);
+			}
+		}
+
+		[Fact]
+		public async Task FirmwareWithTheRightCrcAndVersionIsTakenAndADamagedImageRefused()
+		{
+			using (var dongle = new CarelockAceRemoteControlDongle())
+			{
+				dongle.Attach();
+				await dongle.SetupAsync();
+				var waiting = dongle.WaitForDevice(new CancellationTokenSource(15000).Token);
+				standIns.Press("CLARC0101");
+				await waiting;
+				var service = await KeycabService.CreateAsync(dongle);
+
+				var image = new byte[2048];
+				Encoding.ASCII.GetBytes("2.0.1").CopyTo(image, 0x400);
+				var percent = new Recorder<int>();
+				Assert.True(await service.UpdateFirmware(image, CancellationToken.None, percent));
+				StandIns.Until(() => percent.Reports.Contains(100));
+
+				// The remote starts the new image when it reboots, and comes back by itself.
+				await service.Reboot();
+				await dongle.SetupAsync();
+				var info = await dongle.WaitForDevice(new CancellationTokenSource(15000).Token);
+				Assert.Equal("2.0.1", info.Version);
+
+				service = await KeycabService.CreateAsync(dongle);
+				var damaged = (byte[])image.Clone();
+				Array.Clear(damaged, 0x400, 0x400);
+				Assert.False(await service.UpdateFirmware(damaged, CancellationToken.None, new Recorder<int>()));
+				await dongle.DisconnectAllAsync();
+			}
+		}
+
+		[Fact]
+		public void PacketsAreParsedAcrossPartialReadsAndStrayBytesDropped()
+		{
+			var bglib = new BGLib();
+			var values = new List<AttributeValueEventArgs>();
+			bglib.BLEEventATTClientAttributeValue += (s, e) => values.Add(e);
+
+			var packet = new byte[] { 0x80, 0x08, 0x04, 0x05, 0x02, 0x10, 0x00, 0x00, 0x03, 0xAA, 0xBB, 0xCC };
+			Assert.Equal(1, bglib.Parse(0x55));
+			foreach (var b in packet.Take(6))
+				bglib.Parse(b);
+			Assert.Empty(values);
+			foreach (var b in packet.Skip(6))
+				bglib.Parse(b);
+
+			var value = Assert.Single(values);
+			Assert.Equal(2, value.connection);
+			Assert.Equal(0x0010, value.atthandle);
+			Assert.Equal(new byte[] { 0xAA, 0xBB, 0xCC }, value.value);
+			Assert.Equal(new byte[] { 0x00, 0x08, 0x04, 0x02, 0x01, 0x01, 0x00, 0xFF, 0xFF, 0x02, 0x03, 0x28 },
+				bglib.BLECommandATTClientReadByType(1, 0x0001, 0xFFFF, new byte[] { 0x03, 0x28 }));
+		}
+
+		[Fact]
+		public void Crc16IsCcittFromTheGivenStart()
+		{
+			var data = Encoding.ASCII.GetBytes("123456789");
+			Assert.Equal(0x29B1, KeycabService.crc16_compute(data, 0xFFFF));
+			Assert.Equal(0x31C3, KeycabService.crc16_compute(data, 0x0000));
+		}
+
+		[Fact]
+		public void HandleFindsACharacteristicByItsShortIdOnTheBase()
+		{
+			byte[] Uuid(byte low) => new byte[] { 0x4A, 0x91, 0x93, 0x82, 0x95, 0x76, 0x1C, 0x80, 0xD2, 0x4F, 0x8F, 0x35, low, 0x2A, 0x35, 0xB4 };
+			var characteristics = new ServiceEnumerator.CharacteristicCollection
+			{
+				new ServiceEnumerator.Characteristic { uuid = Uuid(0x25), value_handle = 3 },
+				new ServiceEnumerator.Characteristic { uuid = Uuid(0x26), value_handle = 5 }
+			};
+
+			Assert.Equal(5, characteristics.Handle(Uuid(0x00), 0x2A26).value_handle);
+			Assert.Null(characteristics.Handle(Uuid(0x00), 0x2A27));
+		}
+	}
+}
