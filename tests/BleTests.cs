@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -64,6 +66,33 @@ namespace Quarolix.KeyCab.Tests
 				Array.Clear(damaged, 0x400, 0x400);
 				Assert.False(await service.UpdateFirmware(damaged, CancellationToken.None, new Recorder<int>()));
 				await dongle.DisconnectAllAsync();
+			}
+		}
+
+		[Fact]
+		public async Task ADongleResetIntoDfuTakesTheShippedFirmware()
+		{
+			using (var dongle = new BLEDongle())
+			{
+				dongle.Attach();
+				Assert.Equal("1.3.1.30", await dongle.GetVersionAsync());
+				await dongle.ResetAsync(true, CancellationToken.None);
+			}
+			StandIns.Until(() => !DeviceEnumeration.FindSolbevioDevices().Any());
+
+			var dfuUtil = Process.Start(new ProcessStartInfo("mono", "dfu-util-static.exe -D ../dongle-fw/out.bin -R")
+			{
+				WorkingDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BLE112/dfu-util"),
+				UseShellExecute = false
+			});
+			dfuUtil.WaitForExit();
+			Assert.Equal(0, dfuUtil.ExitCode);
+
+			StandIns.Until(() => DeviceEnumeration.FindSolbevioDevices().Any());
+			using (var dongle = new BLEDongle())
+			{
+				dongle.Attach();
+				Assert.Equal(MainForm.DongleFirmwareVersion, await dongle.GetVersionAsync());
 			}
 		}
 

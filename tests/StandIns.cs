@@ -17,8 +17,8 @@ namespace Quarolix.KeyCab.Tests
 {
 	/// <summary>
 	/// The TES and dongle stand-ins from stubs/, started once for the tests that need them, on the
-	/// sample data plus two remotes for this run: CLARC0100 with log records, CLARC0101 for firmware.
-	/// TESConnection is connected and logged in as anna.
+	/// sample data plus two remotes for this run: CLARC0100 with log records, CLARC0101 for firmware;
+	/// the dongle has older firmware. TESConnection is connected and logged in as anna.
 	/// </summary>
 	public sealed class StandIns : IDisposable
 	{
@@ -58,7 +58,7 @@ namespace Quarolix.KeyCab.Tests
 			control = FreePort();
 			Environment.SetEnvironmentVariable("KEYCAB_PORTS", Path.Combine(Folder, "ports"));
 			Start(stubs, $"tes/tes_server.py tes/tes.json --port {tesPort} --out {Folder}/posted.json");
-			Start(stubs, $"dongle/dongle.py {Folder}/remotes.json --control {control} --state {Folder}/state.json");
+			Start(stubs, $"dongle/dongle.py {Folder}/remotes.json --control {control} --state {Folder}/state.json --version 1.3.1.30");
 			Until(() => File.Exists(Path.Combine(Folder, "ports/ttyBLED112.port")));
 			TesData = ((ArrayList)Json.Deserialize<Dictionary<string, object>>(File.ReadAllText(Path.Combine(stubs, "tes/tes.json")))["teams"]).Cast<Dictionary<string, object>>().ToList();
 

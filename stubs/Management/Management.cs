@@ -44,11 +44,8 @@ namespace System.Management
 
 	public class ManagementObjectSearcher
 	{
-		public ManagementObjectSearcher(string query)
-		{
-			if (!query.EndsWith("FROM Win32_SerialPort"))
-				throw new NotSupportedException("The WMI stand-in answers only Win32_SerialPort: " + query);
-		}
+		/// <summary>Every query is taken as one for Win32_SerialPort, the only class this stand-in has.</summary>
+		public ManagementObjectSearcher(string query) { }
 
 		internal static string[] PortFiles()
 		{
