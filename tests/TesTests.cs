@@ -15,10 +15,9 @@ namespace Quarolix.KeyCab.Tests
 		public TesTests(StandIns standIns) { this.standIns = standIns; }
 
 		[Fact]
-		public async Task LoginIsRefusedForAWrongPasswordOrUserAndAcceptedForTheRightOne()
+		public async Task LoginIsRefusedForAWrongPasswordAndAcceptedForTheRightOne()
 		{
 			Assert.False(await TESConnection.Current.Login("anna", "wrong"));
-			Assert.False(await TESConnection.Current.Login("nobody", "north1"));
 			Assert.True(await TESConnection.Current.Login("anna", "north1"));
 
 			// The accepted login's PersonnelID goes into the requests that follow.

@@ -133,7 +133,10 @@ class Dongle:
 
     def read_loop(self):
         while True:
-            self.rx.extend(os.read(self.fd, 4096))
+            try:
+                self.rx.extend(os.read(self.fd, 4096))
+            except OSError:
+                return  # socat, and with it the pseudo-terminal, has gone
             while len(self.rx) >= 4 and len(self.rx) >= 4 + ((self.rx[0] & 7) << 8 | self.rx[1]):
                 n = 4 + ((self.rx[0] & 7) << 8 | self.rx[1])
                 packet, self.rx = bytes(self.rx[:n]), self.rx[n:]
