@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Quarolix.BLED112.CLARC;
 using Quarolix.KeyCab.CLARC;
 using Quarolix.KeyCab.Driver;
 using Quarolix.KeyCab.Tes;
@@ -66,6 +67,34 @@ namespace Quarolix.KeyCab.Tests
 			Assert.Equal(State.Done, progress.Reports.Last(r => r.progress < 0).state);
 			Assert.Equal(FirmwareHelper.Version, standIns.RemoteState("CLARC0002")["version"]);
 			Assert.Equal(KeyRecords("T3"), ((ArrayList)standIns.RemoteState("CLARC0002")["keys"]).Cast<string>());
+		}
+
+		[Fact]
+		public async Task ARemoteOtherThanTheUpdatedOneComingBackGetsNoKeys()
+		{
+			await TESConnection.Current.RegisterRemoteAsync("CLARC0102", new byte[] { 0xC0, 0xFF, 0xEE, 0x00, 0x01, 0x02 }, true, CancellationToken.None);
+			var progress = new Recorder<CheckOutProcess.Progress>();
+			var checkOut = CheckOutProcess.CheckOut(await CheckOutProcess.DownloadGroups(), progress, new CancellationTokenSource(30000).Token);
+			standIns.Press("CLARC0102");
+			StandIns.Until(() => progress.Reports.Any(r => r.state == State.FirmwareUpdate && r.progress == 100));
+			standIns.Press("CLARC0003");
+			await checkOut;
+
+			Assert.Equal(State.Error, progress.Reports.Last().state);
+			foreach (var serial in new[] { "CLARC0102", "CLARC0003" })
+			{
+				Assert.Empty((ArrayList)standIns.RemoteState(serial)["keys"]);
+				Assert.DoesNotContain(standIns.Posted("LockRemoteEvent"), e => (string)e["SerialNumber"] == serial);
+			}
+
+			// The updated remote still comes back: let it connect and go, so that it takes no later test's place.
+			using (var dongle = new CarelockAceRemoteControlDongle())
+			{
+				dongle.Attach();
+				await dongle.SetupAsync();
+				Assert.Equal("CLARC0102", (await dongle.WaitForDevice(new CancellationTokenSource(15000).Token)).Serial);
+				await dongle.DisconnectAllAsync();
+			}
 		}
 
 		[Fact]

@@ -17,8 +17,8 @@ namespace Quarolix.KeyCab.Tests
 {
 	/// <summary>
 	/// The TES and dongle stand-ins from stubs/, started once for the tests that need them, on the
-	/// sample data plus two remotes for this run: CLARC0100 with log records, CLARC0101 for firmware;
-	/// the dongle has older firmware. TESConnection is connected and logged in as anna.
+	/// sample data plus three remotes for this run: CLARC0100 with log records, CLARC0101 for firmware,
+	/// CLARC0102 with older firmware; the dongle has older firmware. TESConnection is connected and logged in as anna.
 	/// </summary>
 	public sealed class StandIns : IDisposable
 	{
@@ -52,6 +52,7 @@ namespace Quarolix.KeyCab.Tests
 			var list = (ArrayList)remotes["remotes"];
 			list.Add(Remote("CLARC0100", "C0FFEE000100", RunLogs));
 			list.Add(Remote("CLARC0101", "C0FFEE000101", new string[0]));
+			list.Add(Remote("CLARC0102", "C0FFEE000102", new string[0], "1.1.9"));
 			File.WriteAllText(Path.Combine(Folder, "remotes.json"), Json.Serialize(remotes));
 
 			var tesPort = FreePort();
@@ -71,9 +72,9 @@ namespace Quarolix.KeyCab.Tests
 			Assert.True(TESConnection.Current.Login("anna", "north1").Result);
 		}
 
-		private static Dictionary<string, object> Remote(string serial, string address, string[] logs)
+		private static Dictionary<string, object> Remote(string serial, string address, string[] logs, string version = "1.3.0")
 		{
-			return new Dictionary<string, object> { ["serial"] = serial, ["version"] = "1.3.0", ["battery_mV"] = 2800, ["battery_low"] = true, ["address"] = address, ["keys"] = new string[0], ["logs"] = logs };
+			return new Dictionary<string, object> { ["serial"] = serial, ["version"] = version, ["battery_mV"] = 2800, ["battery_low"] = true, ["address"] = address, ["keys"] = new string[0], ["logs"] = logs };
 		}
 
 		private void Start(string stubs, string arguments)

@@ -56,11 +56,12 @@ public class CheckOutProcess
 					new Progress<int>(p => Report(progress, State.FirmwareUpdate, p)));
 				await service.Reboot();
 
-				// The remote comes back by itself after its reboot.
+				// The remote comes back by itself after its reboot; only the one TES cleared may go on.
+				var cleared = deviceInfo.Serial;
 				await dongle.SetupAsync();
 				deviceInfo = await dongle.WaitForDevice(cancellationToken);
 				service = await KeycabService.CreateAsync(dongle);
-				if (!updated || service == null || deviceInfo.Version != FirmwareHelper.Version)
+				if (!updated || service == null || deviceInfo.Serial != cleared || deviceInfo.Version != FirmwareHelper.Version)
 				{
 					Report(progress, State.Error);
 					return;
