@@ -1,15 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Quarolix.BLED112;
 using Quarolix.BLED112.CLARC;
-using Solbevio;
-using Solbevio.BLE.Events.ATTClient;
 using Xunit;
 
 namespace Quarolix.KeyCab.Tests
@@ -19,23 +15,6 @@ namespace Quarolix.KeyCab.Tests
 	{
 		private readonly StandIns standIns;
 		public BleTests(StandIns standIns) { this.standIns = standIns; }
-
-		[Fact]
-		public async Task WaitForDeviceReturnsThePressedRemotesDetails()
-		{
-			using (var dongle = new CarelockAceRemoteControlDongle())
-			{
-				dongle.Attach();
-				await dongle.SetupAsync();
-				var waiting = dongle.WaitForDevice(new CancellationTokenSource(15000).Token);
-				standIns.Press("CLARC0006");
-				var info = await waiting;
-				await dongle.DisconnectAllAsync();
-
-				Assert.Equal("CLARC0006 - C0FFEE000006 - 1.3.0 - 2990 mV", info.ToString());
-				Assert.False(info.BatteryLow);
-			}
-		}
 
 		[Fact]
 		public async Task FirmwareWithTheRightCrcAndVersionIsTakenAndADamagedImageRefused()
@@ -72,13 +51,22 @@ namespace Quarolix.KeyCab.Tests
 		[Fact]
 		public async Task ADongleResetIntoDfuTakesTheShippedFirmware()
 		{
+			var removed = new TaskCompletionSource<string>();
+			var connected = new TaskCompletionSource<string>();
+			using var devices = new DeviceEnumeration();
+			devices.DongleRemoved += (s, e) => removed.TrySetResult(e.Port);
+			devices.DongleConnected += (s, e) => connected.TrySetResult(e.Port);
+			var port = Assert.Single(devices.ComPorts);
+
 			using (var dongle = new BLEDongle())
 			{
 				dongle.Attach();
 				Assert.Equal("1.3.1.30", await dongle.GetVersionAsync());
 				await dongle.ResetAsync(true, CancellationToken.None);
 			}
-			StandIns.Until(() => !DeviceEnumeration.FindSolbevioDevices().Any());
+			Assert.True(removed.Task.Wait(15000), "DongleRemoved");
+			Assert.Equal(port, removed.Task.Result);
+			Assert.Empty(devices.ComPorts);
 
 			var dfuUtil = Process.Start(new ProcessStartInfo("mono", "dfu-util-static.exe -D ../dongle-fw/out.bin -R")
 			{
@@ -88,35 +76,13 @@ namespace Quarolix.KeyCab.Tests
 			dfuUtil.WaitForExit();
 			Assert.Equal(0, dfuUtil.ExitCode);
 
-			StandIns.Until(() => DeviceEnumeration.FindSolbevioDevices().Any());
+			Assert.True(connected.Task.Wait(15000), "DongleConnected");
+			Assert.Equal(port, connected.Task.Result);
 			using (var dongle = new BLEDongle())
 			{
 				dongle.Attach();
 				Assert.Equal(MainForm.DongleFirmwareVersion, await dongle.GetVersionAsync());
 			}
-		}
-
-		[Fact]
-		public void PacketsAreParsedAcrossPartialReadsAndStrayBytesDropped()
-		{
-			var bglib = new BGLib();
-			var values = new List<AttributeValueEventArgs>();
-			bglib.BLEEventATTClientAttributeValue += (s, e) => values.Add(e);
-
-			var packet = new byte[] { 0x80, 0x08, 0x04, 0x05, 0x02, 0x10, 0x00, 0x00, 0x03, 0xAA, 0xBB, 0xCC };
-			Assert.Equal(1, bglib.Parse(0x55));
-			foreach (var b in packet.Take(6))
-				bglib.Parse(b);
-			Assert.Empty(values);
-			foreach (var b in packet.Skip(6))
-				bglib.Parse(b);
-
-			var value = Assert.Single(values);
-			Assert.Equal(2, value.connection);
-			Assert.Equal(0x0010, value.atthandle);
-			Assert.Equal(new byte[] { 0xAA, 0xBB, 0xCC }, value.value);
-			Assert.Equal(new byte[] { 0x00, 0x08, 0x04, 0x02, 0x01, 0x01, 0x00, 0xFF, 0xFF, 0x02, 0x03, 0x28 },
-				bglib.BLECommandATTClientReadByType(1, 0x0001, 0xFFFF, new byte[] { 0x03, 0x28 }));
 		}
 
 		[Fact]

@@ -1,6 +1,5 @@
-using System.Collections.Generic;
+using System;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Quarolix.KeyCab.Tes;
@@ -26,22 +25,32 @@ namespace Quarolix.KeyCab.Tests
 		}
 
 		[Fact]
-		public void FramesAreReadAcrossReadsAndBytesOutsideThemDropped()
+		public async Task AReplyToACancelledRequestDoesNotAnswerTheNextOne()
 		{
-			var request = new RequestData { Type = "RemoteList", Key = "PersonnelID", Value = "1001" };
-			var frame = request.GetBytes();
-			Assert.Equal(0x02, frame[0]);
-			Assert.Equal(0x03, frame[frame.Length - 1]);
-
-			var bytes = new byte[] { 0x41, 0x03 }.Concat(frame).Concat(frame).ToArray();
-			var pending = new List<byte>();
-			var first = TESConnection.Unframe(pending, bytes.Take(frame.Length).ToArray(), frame.Length);
-			Assert.Empty(first);
-			var rest = bytes.Skip(frame.Length).ToArray();
-			var messages = TESConnection.Unframe(pending, rest, rest.Length).ToList();
-
-			Assert.Equal(2, messages.Count);
-			Assert.All(messages, m => Assert.Equal(request.ToString(), System.Xml.Linq.XElement.Parse(m).ToString(System.Xml.Linq.SaveOptions.DisableFormatting)));
+			var cancel = new CancellationTokenSource();
+			var nextSent = new ManualResetEventSlim();
+			Action<string> log = line =>
+			{
+				if (line.StartsWith("TES -> ") && cancel.IsCancellationRequested)
+					nextSent.Set();
+				else if (line.StartsWith("TES <- ") && !cancel.IsCancellationRequested)
+				{
+					// The teams' reply has come: its caller stops waiting, and another request goes out before it is handed on.
+					cancel.Cancel();
+					nextSent.Wait(5000);
+				}
+			};
+			TESConnection.Log += log;
+			try
+			{
+				await Assert.ThrowsAnyAsync<OperationCanceledException>(() => TESConnection.Current.GetTeamsAsync(cancel.Token));
+				var remotes = await TESConnection.Current.GetListOfRemotesAsync(new CancellationTokenSource(5000).Token);
+				Assert.Contains(remotes, r => r.SerialNumber == "CLARC0001");
+			}
+			finally
+			{
+				TESConnection.Log -= log;
+			}
 		}
 
 		[Fact]

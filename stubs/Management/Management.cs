@@ -69,8 +69,7 @@ namespace System.Management
 
 	public class WqlEventQuery
 	{
-		public WqlEventQuery(string query) { QueryString = query; }
-		public string QueryString { get; private set; }
+		public WqlEventQuery(string query) { }
 	}
 
 	public delegate void EventArrivedEventHandler(object sender, EventArrivedEventArgs e);

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Solbevio.BLE.Events.ATTClient;
 using Solbevio.BLE.Events.Connection;
-using Solbevio.BLE.Events.System;
 using Solbevio.BLE.Responses.ATTClient;
 using Solbevio.BLE.Responses.Connection;
 using Solbevio.BLE.Responses.GAP;
@@ -27,8 +26,6 @@ namespace Solbevio
 		public event ProcedureCompletedEventHandler BLEEventATTClientProcedureCompleted;
 		public event StatusEventHandler BLEEventConnectionStatus;
 		public event DisconnectedEventHandler BLEEventConnectionDisconnected;
-		public event BootEventHandler BLEEventSystemBoot;
-		public event ResultEventHandler<ReadByGroupTypeEventArgs> BLEResponseATTClientReadByGroupType;
 		public event ResultEventHandler<ReadByTypeEventArgs> BLEResponseATTClientReadByType;
 		public event ResultEventHandler<ReadByHandleEventArgs> BLEResponseATTClientReadByHandle;
 		public event ResultEventHandler<AttributeWriteEventArgs> BLEResponseATTClientAttributeWrite;
@@ -95,7 +92,6 @@ namespace Solbevio
 
 			switch (((p[0] & 0x80) << 9) | p[2] << 8 | p[3])
 			{
-				case 0x10000: NotifyEvent(BLEEventSystemBoot, new BootEventArgs { major = U16(), minor = U16(), patch = U16(), build = U16(), ll_version = U16(), protocol_version = U8(), hw = U8() }); break;
 				case 0x10300: NotifyEvent(BLEEventConnectionStatus, new StatusEventArgs { connection = U8(), flags = U8(), address = Bytes(6), address_type = U8(), conn_interval = U16(), timeout = U16(), latency = U16(), bonding = U8() }); break;
 				case 0x10304: NotifyEvent(BLEEventConnectionDisconnected, new DisconnectedEventArgs { connection = U8(), reason = U16() }); break;
 				case 0x10401: NotifyEvent(BLEEventATTClientProcedureCompleted, new ProcedureCompletedEventArgs { connection = U8(), result = U16(), chrhandle = U16() }); break;
@@ -103,7 +99,6 @@ namespace Solbevio
 				case 0x10405: NotifyEvent(BLEEventATTClientAttributeValue, new AttributeValueEventArgs { connection = U8(), atthandle = U16(), type = U8(), value = Array8() }); break;
 				case 0x0008: NotifyEvent(BLEResponseSystemGetInfo, new GetInfoEventArgs { major = U16(), minor = U16(), patch = U16(), build = U16(), ll_version = U16(), protocol_version = U8(), hw = U8() }); break;
 				case 0x0300: NotifyEvent(BLEResponseConnectionDisconnect, new DisconnectEventArgs { connection = U8(), result = U16() }); break;
-				case 0x0401: NotifyEvent(BLEResponseATTClientReadByGroupType, new ReadByGroupTypeEventArgs { connection = U8(), result = U16() }); break;
 				case 0x0402: NotifyEvent(BLEResponseATTClientReadByType, new ReadByTypeEventArgs { connection = U8(), result = U16() }); break;
 				case 0x0404: NotifyEvent(BLEResponseATTClientReadByHandle, new ReadByHandleEventArgs { connection = U8(), result = U16() }); break;
 				case 0x0405: NotifyEvent(BLEResponseATTClientAttributeWrite, new AttributeWriteEventArgs { connection = U8(), result = U16() }); break;

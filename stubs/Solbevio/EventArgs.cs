@@ -32,8 +32,6 @@ namespace Solbevio.BLE.Events.Connection
 
 namespace Solbevio.BLE.Events.System
 {
-	public delegate void BootEventHandler(object sender, BootEventArgs e);
-
 	public class BootEventArgs : EventArgs
 	{
 		public ushort major; public ushort minor; public ushort patch; public ushort build;
@@ -69,7 +67,6 @@ namespace Solbevio.BLE.Responses.ATTClient
 
 	/// <summary>Every ATT client command is answered with its connection and a result code (0 is success).</summary>
 	public class ResultEventArgs : EventArgs { public byte connection; public ushort result; }
-	public class ReadByGroupTypeEventArgs : ResultEventArgs { }
 	public class ReadByTypeEventArgs : ResultEventArgs { }
 	public class ReadByHandleEventArgs : ResultEventArgs { }
 	public class AttributeWriteEventArgs : ResultEventArgs { }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,7 +15,8 @@ namespace Quarolix.KeyCab.Tes
 {
 	/// <summary>
 	/// The link to the TES server: TCP to the primary gateway, else the secondary one, kept up in the
-	/// background. A request goes out as Request.GetBytes(), and the next reply frame answers it.
+	/// background. A request goes out as Request.GetBytes(), and TES answers the requests in the order
+	/// they were sent: each reply frame answers the oldest request still unanswered.
 	/// </summary>
 	class TESConnection
 	{
@@ -36,7 +38,7 @@ namespace Quarolix.KeyCab.Tes
 
 		private readonly SemaphoreSlim exchange = new SemaphoreSlim(1);
 		private NetworkStream stream;
-		private TaskCompletionSource<Response> reply;
+		private readonly ConcurrentQueue<TaskCompletionSource<Response>> replies = new ConcurrentQueue<TaskCompletionSource<Response>>();
 		private string personnelID;
 		private int started;
 
@@ -72,12 +74,15 @@ namespace Quarolix.KeyCab.Tes
 							foreach (var xml in Unframe(pending, buffer, count))
 							{
 								Log?.Invoke("TES <- " + xml);
-								reply?.TrySetResult(Response.FromXml(XElement.Parse(xml)));
+								// A request whose caller has stopped waiting takes its reply all the same.
+								if (replies.TryDequeue(out var reply))
+									reply.TrySetResult(Response.FromXml(XElement.Parse(xml)));
 							}
 					}
 					catch (Exception) { }
 					stream = null;
-					reply?.TrySetException(new IOException("The link to TES was lost."));
+					while (replies.TryDequeue(out var reply))
+						reply.TrySetException(new IOException("The link to TES was lost."));
 					ConnectionEvent?.Invoke(this, false);
 				}
 			}
@@ -104,7 +109,7 @@ namespace Quarolix.KeyCab.Tes
 		/// Adds the bytes read to the pending frame and returns the XML of each frame they complete:
 		/// 0x02, base64 of the SttCipher message, 0x03. Bytes outside a frame are dropped.
 		/// </summary>
-		internal static IEnumerable<string> Unframe(List<byte> pending, byte[] buffer, int count)
+		private static IEnumerable<string> Unframe(List<byte> pending, byte[] buffer, int count)
 		{
 			var messages = new List<string>();
 			for (int i = 0; i < count; i++)
@@ -132,10 +137,12 @@ namespace Quarolix.KeyCab.Tes
 			try
 			{
 				var link = stream ?? throw new IOException("There is no link to TES.");
-				reply = new TaskCompletionSource<Response>(TaskCreationOptions.RunContinuationsAsynchronously);
+				var reply = new TaskCompletionSource<Response>(TaskCreationOptions.RunContinuationsAsynchronously);
 				Log?.Invoke("TES -> " + request);
 				var bytes = request.GetBytes();
-				await link.WriteAsync(bytes, 0, bytes.Length, cancellationToken);
+				// Once queued, the request goes out whole, so that its reply finds it.
+				replies.Enqueue(reply);
+				await link.WriteAsync(bytes, 0, bytes.Length);
 				using (cancellationToken.Register(() => reply.TrySetCanceled()))
 					return await reply.Task;
 			}
