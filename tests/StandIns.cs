@@ -18,7 +18,8 @@ namespace Quarolix.KeyCab.Tests
 	/// <summary>
 	/// The TES and dongle stand-ins from stubs/, started once for the tests that need them, on the
 	/// sample data plus three remotes for this run: CLARC0100 with log records, CLARC0101 for firmware,
-	/// CLARC0102 with older firmware; the dongle has older firmware. TESConnection is connected and logged in as anna.
+	/// CLARC0102 with older firmware; the dongle has older firmware. TESConnection is connected and
+	/// logged in as anna.
 	/// </summary>
 	public sealed class StandIns : IDisposable
 	{
