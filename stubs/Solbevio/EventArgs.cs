@@ -30,13 +30,10 @@ namespace Solbevio.BLE.Events.Connection
     public class DisconnectedEventArgs : EventArgs { public byte connection; public ushort reason; }
 }
 
+// No packet raises it here: it holds the namespace that ClarcDeviceInfo.cs has a using of.
 namespace Solbevio.BLE.Events.System
 {
-    public class BootEventArgs : EventArgs
-    {
-        public ushort major; public ushort minor; public ushort patch; public ushort build;
-        public ushort ll_version; public byte protocol_version; public byte hw;
-    }
+    public class BootEventArgs : EventArgs { }
 }
 
 namespace Solbevio.BLE.Events.SM
