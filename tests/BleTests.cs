@@ -70,7 +70,7 @@ namespace Quarolix.KeyCab.Tests
 
 			var dfuUtil = Process.Start(new ProcessStartInfo("mono", "dfu-util-static.exe -D ../dongle-fw/out.bin -R")
 			{
-				WorkingDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BLE112/dfu-util"),
+				WorkingDirectory = Path.Combine(Path.GetDirectoryName(typeof(StandIns).Assembly.Location), "BLE112/dfu-util"),
 				UseShellExecute = false
 			});
 			dfuUtil.WaitForExit();

@@ -43,7 +43,7 @@ namespace Quarolix.KeyCab.Tests
 
 		public StandIns()
 		{
-			var root = AppDomain.CurrentDomain.BaseDirectory;
+			var root = Path.GetDirectoryName(typeof(StandIns).Assembly.Location);
 			while (!Directory.Exists(Path.Combine(root, "stubs")))
 				root = Path.GetDirectoryName(root.TrimEnd('/'));
 			var stubs = Path.Combine(root, "stubs");
