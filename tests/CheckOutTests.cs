@@ -18,11 +18,11 @@ namespace Quarolix.KeyCab.Tests
 		private readonly StandIns standIns;
 		public CheckOutTests(StandIns standIns) { this.standIns = standIns; }
 
-		private async Task<Recorder<CheckOutProcess.Progress>> CheckOut(string serial, string[] teams, CancellationTokenSource cancel = null)
+		private async Task<Recorder<CheckOutProcess.Progress>> CheckOut(string serial, string[] teams)
 		{
 			var groups = (await CheckOutProcess.DownloadGroups()).Where(g => teams.Contains(g.TeamID)).ToList();
 			var progress = new Recorder<CheckOutProcess.Progress>();
-			var checkOut = CheckOutProcess.CheckOut(groups, progress, (cancel ?? new CancellationTokenSource(30000)).Token);
+			var checkOut = CheckOutProcess.CheckOut(groups, progress, new CancellationTokenSource(30000).Token);
 			standIns.Press(serial);
 			await checkOut;
 			return progress;
