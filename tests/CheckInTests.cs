@@ -52,6 +52,24 @@ namespace Quarolix.KeyCab.Tests
 		}
 
 		[Fact]
+		public async Task LogsThatDoNotReachTesStayOnTheRemote()
+		{
+			// Cancelled while the logs go to TES:
+			var cancel = new CancellationTokenSource();
+			var progress = new Recorder<CheckInProcess.CheckInProgress> { Then = r => { if (r.state == State.Erasing) cancel.Cancel(); } };
+			var checkIn = CheckInProcess.CheckIn(progress, cancel.Token);
+			standIns.Press("CLARC0004");
+			await checkIn;
+			Assert.Equal(State.Error, progress.Reports.Last().state);
+			Assert.Equal(2, ((ArrayList)standIns.RemoteState("CLARC0004")["logs"]).Count);
+
+			// A log record that cannot be read:
+			await Assert.ThrowsAnyAsync<ArgumentException>(() => CheckIn("CLARC0103"));
+			Assert.Equal(2, ((ArrayList)standIns.RemoteState("CLARC0103")["logs"]).Count);
+			Assert.DoesNotContain(standIns.Posted("LockRemoteEvent"), e => (string)e["SerialNumber"] == "CLARC0103");
+		}
+
+		[Fact]
 		public void LogsPairAnOpenWithItsCloseOrTimeOutAndDropTheRest()
 		{
 			byte[] Record(uint time, byte type, params byte[] middle)

@@ -1,12 +1,27 @@
+using System;
 using System.Drawing;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Quarolix.KeyCab.Properties;
 using Xunit;
 
 namespace Quarolix.KeyCab.Tests
 {
+	[Collection("stand-ins")]
 	public class FormTests
 	{
+		private readonly StandIns standIns;
+		public FormTests(StandIns standIns) { this.standIns = standIns; }
+
+		private static readonly string FirmwareFile = Path.Combine(Path.GetDirectoryName(typeof(FormTests).Assembly.Location), "CLARC", "CareLock ACE Remote Control 1.3.0.bin");
+
+		private static void ChooseFirmware(WizardRun run)
+		{
+			run.Form.Controls.Find("txtHexFile", true).Single().Text = FirmwareFile;
+			run.Wizard.NextPage();
+		}
+
 		[Fact]
 		public void EachFormConstructsWithItsResources()
 		{
@@ -40,6 +55,69 @@ namespace Quarolix.KeyCab.Tests
 				Settings.Default.StartupLocation = new Point(40, 30);
 				StartupLocationHelper.RestoreLocation(form);
 				Assert.Equal(new Point(40, 30), form.Location);
+			}
+		}
+	
+		[Fact]
+		public void WizardsWithoutADongleSaySoInsteadOfWaiting()
+		{
+			standIns.WithoutDongle(() =>
+			{
+				using (var run = new WizardRun(new CheckInWizard()))
+					run.Until(() => run.Page == "Check-in failed");
+
+				using (var run = new WizardRun(new CheckOutWizard()))
+				{
+					run.Until(() => run.Wizard.SelectedPage.AllowNext);
+					run.Wizard.NextPage();
+					run.Until(() => run.Page == "Check-out failed");
+				}
+
+				using (var run = new WizardRun(new UpdateFirmwareWizard()))
+				{
+					ChooseFirmware(run);
+					run.Until(() => run.MessageBoxes.Count > 0);
+					Assert.Equal("Update Remote Control firmware", run.MessageBoxes.Single());
+				}
+			});
+		}
+
+		[Fact]
+		public void WizardsWithoutTesEndOnTheirErrorPage()
+		{
+			standIns.WithoutTes(() =>
+			{
+				using (var run = new WizardRun(new CheckOutWizard()))
+					run.Until(() => run.Page == "Check-out failed");
+
+				using (var run = new WizardRun(new RegisterWizard()))
+				{
+					run.Until(standIns.DongleOpen);
+					standIns.Press("CLARC0006");
+					run.Until(() => run.Page == "Registration failed");
+				}
+			});
+		}
+
+		[Fact]
+		public void ClosingAWizardThatWaitsForAButtonReleasesTheDongle()
+		{
+			var wizards = new (Form form, Action<WizardRun> toButton)[]
+			{
+				(new RegisterWizard(), run => { }),
+				(new CheckInWizard(), run => { }),
+				(new CheckOutWizard(), run => { run.Until(() => run.Wizard.SelectedPage.AllowNext); run.Wizard.NextPage(); }),
+				(new UpdateFirmwareWizard(), ChooseFirmware)
+			};
+			foreach (var (form, toButton) in wizards)
+			{
+				using (var run = new WizardRun(form))
+				{
+					toButton(run);
+					run.Until(standIns.DongleOpen);
+					run.Form.Close();
+					run.Until(() => !standIns.DongleOpen(), 5000);
+				}
 			}
 		}
 	}

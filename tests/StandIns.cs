@@ -6,9 +6,13 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Script.Serialization;
+using System.Windows.Forms;
+using AeroWizard;
 using Quarolix.KeyCab.Properties;
 using Quarolix.KeyCab.Tes;
 using Xunit;
@@ -17,9 +21,9 @@ namespace Quarolix.KeyCab.Tests
 {
 	/// <summary>
 	/// The TES and dongle stand-ins from stubs/, started once for the tests that need them, on the
-	/// sample data plus three remotes for this run: CLARC0100 with log records, CLARC0101 for firmware,
-	/// CLARC0102 with older firmware; the dongle has older firmware. TESConnection is connected and
-	/// logged in as anna.
+	/// sample data plus four remotes for this run: CLARC0100 with log records, CLARC0101 for firmware,
+	/// CLARC0102 with older firmware, CLARC0103 with a damaged (short) log record; the dongle has older
+	/// firmware. TESConnection is connected and logged in as anna.
 	/// </summary>
 	public sealed class StandIns : IDisposable
 	{
@@ -28,6 +32,7 @@ namespace Quarolix.KeyCab.Tests
 		public readonly List<Dictionary<string, object>> TesData;
 		private readonly List<Process> processes = new List<Process>();
 		private readonly int control;
+		private readonly string stubs, tes;
 
 		public static readonly string[] RunLogs =
 		{
@@ -46,7 +51,7 @@ namespace Quarolix.KeyCab.Tests
 			var root = Path.GetDirectoryName(typeof(StandIns).Assembly.Location);
 			while (!Directory.Exists(Path.Combine(root, "stubs")))
 				root = Path.GetDirectoryName(root.TrimEnd('/'));
-			var stubs = Path.Combine(root, "stubs");
+			stubs = Path.Combine(root, "stubs");
 			Directory.CreateDirectory(Folder);
 
 			var remotes = Json.Deserialize<Dictionary<string, object>>(File.ReadAllText(Path.Combine(stubs, "dongle/remotes.json")));
@@ -54,13 +59,14 @@ namespace Quarolix.KeyCab.Tests
 			list.Add(Remote("CLARC0100", "C0FFEE000100", RunLogs));
 			list.Add(Remote("CLARC0101", "C0FFEE000101", new string[0]));
 			list.Add(Remote("CLARC0102", "C0FFEE000102", new string[0], "1.1.9"));
+			list.Add(Remote("CLARC0103", "C0FFEE000103", new[] { RunLogs[0], "44E7276A64" }));
 			File.WriteAllText(Path.Combine(Folder, "remotes.json"), Json.Serialize(remotes));
 
 			var tesPort = FreePort();
 			control = FreePort();
 			Environment.SetEnvironmentVariable("KEYCAB_PORTS", Path.Combine(Folder, "ports"));
-			Start(stubs, $"tes/tes_server.py tes/tes.json --port {tesPort} --out {Folder}/posted.json");
-			Start(stubs, $"dongle/dongle.py {Folder}/remotes.json --control {control} --state {Folder}/state.json --version 1.3.1.30");
+			Start(tes = $"tes/tes_server.py tes/tes.json --port {tesPort} --out {Folder}/posted.json");
+			Start($"dongle/dongle.py {Folder}/remotes.json --control {control} --state {Folder}/state.json --version 1.3.1.30");
 			Until(() => File.Exists(Path.Combine(Folder, "ports/ttyBLED112.port")));
 			TesData = ((ArrayList)Json.Deserialize<Dictionary<string, object>>(File.ReadAllText(Path.Combine(stubs, "tes/tes.json")))["teams"]).Cast<Dictionary<string, object>>().ToList();
 
@@ -78,7 +84,7 @@ namespace Quarolix.KeyCab.Tests
 			return new Dictionary<string, object> { ["serial"] = serial, ["version"] = version, ["battery_mV"] = 2800, ["battery_low"] = true, ["address"] = address, ["keys"] = new string[0], ["logs"] = logs };
 		}
 
-		private void Start(string stubs, string arguments)
+		private void Start(string arguments)
 		{
 			processes.Add(Process.Start(new ProcessStartInfo("python3", arguments) { WorkingDirectory = stubs, UseShellExecute = false }));
 		}
@@ -129,6 +135,62 @@ namespace Quarolix.KeyCab.Tests
 			return ((ArrayList)Json.Deserialize<Dictionary<string, object>>(File.ReadAllText(path))[kind]).Cast<Dictionary<string, object>>().ToList();
 		}
 
+		/// <summary>Runs the action while the TES stand-in is stopped; then starts it again, and waits for the link.</summary>
+		public void WithoutTes(Action action)
+		{
+			var down = new TaskCompletionSource<bool>();
+			var up = new TaskCompletionSource<bool>();
+			EventHandler<bool> watch = (s, connected) => (connected ? up : down).TrySetResult(true);
+			TESConnection.Current.ConnectionEvent += watch;
+			try
+			{
+				var process = processes.Single(p => p.StartInfo.Arguments == tes);
+				process.Kill();
+				process.WaitForExit();
+				processes.Remove(process);
+				Assert.True(down.Task.Wait(10000), "TES link lost");
+				action();
+				Start(tes);
+				Assert.True(up.Task.Wait(10000), "TES link back");
+			}
+			finally
+			{
+				TESConnection.Current.ConnectionEvent -= watch;
+			}
+		}
+
+		/// <summary>Runs the action with no dongle to be found: the ports folder is an empty one.</summary>
+		public void WithoutDongle(Action action)
+		{
+			Directory.CreateDirectory(Path.Combine(Folder, "none"));
+			Environment.SetEnvironmentVariable("KEYCAB_PORTS", Path.Combine(Folder, "none"));
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("KEYCAB_PORTS", Path.Combine(Folder, "ports"));
+			}
+		}
+
+		[DllImport("libc")]
+		private static extern int readlink(string path, byte[] buffer, int size);
+
+		private static string Link(string path)
+		{
+			var buffer = new byte[256];
+			int count = readlink(path, buffer, buffer.Length);
+			return count < 0 ? null : Encoding.UTF8.GetString(buffer, 0, count);
+		}
+
+		/// <summary>Whether this process holds the dongle's pseudo-terminal open.</summary>
+		public bool DongleOpen()
+		{
+			var terminal = Link(Path.Combine(Folder, "ports/ttyBLED112"));
+			return Directory.GetFileSystemEntries("/proc/self/fd").Any(fd => Link(fd) == terminal);
+		}
+
 		public void Dispose()
 		{
 			foreach (var process in processes)
@@ -142,11 +204,58 @@ namespace Quarolix.KeyCab.Tests
 	[CollectionDefinition("stand-ins")]
 	public class StandInsCollection : ICollectionFixture<StandIns> { }
 
-	/// <summary>Keeps every progress report, from whatever thread it comes.</summary>
+	/// <summary>Keeps every progress report, from whatever thread it comes, and hands it to Then.</summary>
 	public class Recorder<T> : IProgress<T>
 	{
 		private readonly List<T> reports = new List<T>();
-		public void Report(T value) { lock (reports) reports.Add(value); }
+		public Action<T> Then = value => { };
+		public void Report(T value) { lock (reports) reports.Add(value); Then(value); }
 		public List<T> Reports { get { lock (reports) return reports.ToList(); } }
+	}
+
+	/// <summary>
+	/// Shows a wizard as KeyCab does, on this thread, where its awaits come back while Until pumps
+	/// the messages. A message box that it shows is closed at once, and its caption kept.
+	/// </summary>
+	public sealed class WizardRun : IDisposable
+	{
+		private readonly SynchronizationContext previous = SynchronizationContext.Current;
+		private readonly System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 100 };
+		public readonly Form Form;
+		public readonly WizardControl Wizard;
+		public readonly List<string> MessageBoxes = new List<string>();
+
+		public WizardRun(Form form)
+		{
+			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+			Form = form;
+			Wizard = form.Controls.OfType<WizardControl>().Single();
+			closer.Tick += (s, e) =>
+			{
+				foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList())
+				{
+					MessageBoxes.Add(box.Text);
+					box.Close();
+				}
+			};
+			closer.Start();
+			form.Show();
+		}
+
+		public string Page { get { return Wizard.SelectedPage.Text; } }
+
+		public void Until(Func<bool> condition, int ms = 15000)
+		{
+			StandIns.Until(() => { Application.DoEvents(); return condition(); }, ms);
+		}
+
+		public void Dispose()
+		{
+			closer.Dispose();
+			if (!Form.IsDisposed)
+				Form.Close();
+			Application.DoEvents();
+			SynchronizationContext.SetSynchronizationContext(previous);
+		}
 	}
 }

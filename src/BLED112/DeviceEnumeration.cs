@@ -90,13 +90,13 @@ namespace Quarolix.BLED112
         /// </summary>
         public static IEnumerable<string> FindSolbevioDevices()
         {
-            var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_SerialPort");
-            var ports = searcher.Get();
+            using var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_SerialPort");
+            using var ports = searcher.Get();
             var list = new List<string>(ports.Count);
 
             foreach (var p in ports)
             {
-                var pc = p;
+                using var pc = p;
                 string dev_desc = pc["Description"] as string;
                 string com_port = pc["DeviceID"] as string;
                 // Ports with a null "Binary" property are excluded; only those with a value are

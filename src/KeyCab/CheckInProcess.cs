@@ -46,14 +46,15 @@ public class CheckInProcess
 					progress?.Report(new CheckInProgress(CheckInState.DownloadingLogs));
 					logs = await DownloadLogs(service);
 
-					// Concurrently post logs to TES and erase remote control:
+					// Post logs to TES, and erase remote control only once TES has them:
 					progress?.Report(new CheckInProgress(CheckInState.Erasing));
 					var postLogsTask = Tes.TESConnection.Current.PostLogsAsync(
 						logs, cancellationToken);
+					await postLogsTask;
 					var eraseAllTask = service.EraseAll();
 					var combinedTask = Task.WhenAll(postLogsTask, eraseAllTask);
 
-					// Show progress meter while waiting for parallel tasks to
+					// Show progress meter while waiting for the erase to
 					// finish:
 					const int TASK_TIME_MS = 5000;
 					int progressActual = 50;
@@ -63,8 +64,8 @@ public class CheckInProcess
 					// delay.
 					while (progressActual < 100)
 					{
-						// WhenAny does not throw when a task faults. Failures from posting or
-						// erasing surface only at the awaits below.
+						// WhenAny does not throw when a task faults. Failures from erasing
+						// surface only at the await below.
 						await Task.WhenAny(
 							combinedTask, Task.Delay(TASK_TIME_MS / 25));
 						progress?.Report(new CheckInProgress(CheckInState.Erasing, progressActual));
@@ -74,7 +75,7 @@ public class CheckInProcess
 					// CheckIn.
 					await eraseAllTask;
 
-					// Finish posting logs:
+					// The logs are posted:
 					progress?.Report(new CheckInProgress(CheckInState.Uploading));
 					await postLogsTask;
 
@@ -128,9 +129,9 @@ public class CheckInProcess
 		}
 		catch (Exception)
 		{
-			// A failed download is not reported. The caller gets an empty collection, and the
-			// check-in still posts and erases.
-			return LogCollection.Empty();
+			// A failed download is passed on, so that the check-in neither posts nor erases and
+			// the logs stay on the remote.
+			throw;
 		}
 	}
 

@@ -51,6 +51,8 @@ namespace Quarolix.KeyCab
         {
             // Detach from the shared connection so it stops calling into this closed form.
             TESConnection.Current.ConnectionEvent -= tes_ConnectionEvent;
+            // Ends a check-in still running, which releases the dongle.
+            cancellationTokenSource.Cancel();
         }
 
 
@@ -116,11 +118,11 @@ namespace Quarolix.KeyCab
         {
             try
             {
-                // The Cancel button and connection changes cancel this same token. Cancellation
-                // lands on the error page.
+                // The Cancel button, closing and connection changes cancel this same token.
+                // Cancellation, like any other failure, lands on the error page.
                 await CheckInProcess.CheckIn(this, cancellationTokenSource.Token);
             }
-            catch (OperationCanceledException)
+            catch (Exception)
             {
                 wizardControl1.NextPage(pageError, false);
             }

@@ -71,6 +71,8 @@ namespace Quarolix.KeyCab
             try
             {
                 TESConnection.Current.ConnectionEvent -= tes_ConnectionEvent;
+                // Ends a download or checkout still running, which releases the dongle.
+                cancellationTokenSource.Cancel();
             }
             catch (Exception) { }
         }
@@ -105,8 +107,8 @@ namespace Quarolix.KeyCab
             try
             {
                 LoadingGroups = true;
-                // If this await throws, including on cancellation, LoadingGroups is never reset,
-                // so Next stays disabled and the spinner stays shown.
+                // If this await fails, the wizard moves to the error page; a cancelled download
+                // has already left this page or closed the wizard.
                 var t = await CheckOutProcess.DownloadGroups(cancellationTokenSource.Token);
 
                 groupCheckList.Items.Clear();
@@ -117,7 +119,11 @@ namespace Quarolix.KeyCab
                 }
                 LoadingGroups = false;
             }
-            catch (Exception) { }
+            catch (OperationCanceledException) { }
+            catch (Exception)
+            {
+                wizardControl1.NextPage(pageError, false);
+            }
         }
 
         void pageSelectGroups_Commit(object sender, WizardPageConfirmEventArgs e)
@@ -214,7 +220,7 @@ namespace Quarolix.KeyCab
 
         /// <summary>
         /// The checked groups are read once, on entering this page. If the checkout is cancelled,
-        /// it ends quietly and the page keeps Next disabled.
+        /// it ends quietly and the page keeps Next disabled; any other failure ends on the error page.
         /// </summary>
         async void pageButtonPress_Initialize(object sender, WizardPageInitEventArgs e)
         {
@@ -226,6 +232,10 @@ namespace Quarolix.KeyCab
                     await CheckOutProcess.CheckOut(groups, this, cancellationTokenSource.Token);
                 }
                 catch (OperationCanceledException) { }
+                catch (Exception)
+                {
+                    wizardControl1.NextPage(pageError, false);
+                }
             }
             catch (Exception) { }
         }
@@ -258,7 +268,7 @@ namespace Quarolix.KeyCab
         {
             try
             {
-                var form = new CheckOutWizard();
+                using var form = new CheckOutWizard();
                 form.ShowDialog(owner);
             }
             catch (Exception) { }

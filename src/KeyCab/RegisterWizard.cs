@@ -32,6 +32,8 @@ namespace Quarolix.KeyCab
         {
             // Without this, the shared connection keeps calling into the closed form.
             TESConnection.Current.ConnectionEvent -= tes_ConnectionEvent;
+            // Ends the wait for buttons, which releases the dongle.
+            cts_add_buttons.Cancel();
         }
 
         private void tes_ConnectionEvent(object sender, bool e)
@@ -88,6 +90,11 @@ namespace Quarolix.KeyCab
                     }
                 }
                 catch (OperationCanceledException) { }
+                catch (Exception x)
+                {
+                    wizardControl1.NextPage(this.pageError, false);
+                    label2.Text = x.ToString();
+                }
             }
         }
 

@@ -64,7 +64,7 @@ namespace Quarolix.KeyCab
             string directory = Path.GetDirectoryName(path);
             string dfu_util_path = Path.Combine(directory, @"BLE112\dfu-util\");
 
-            Process process = new Process();
+            using Process process = new Process();
             process.StartInfo.WorkingDirectory = dfu_util_path;
             process.StartInfo.FileName = Path.Combine(dfu_util_path, "dfu-util-static.exe");
             // This path is relative to the working directory, so it resolves to
@@ -75,8 +75,17 @@ namespace Quarolix.KeyCab
             process.StartInfo.UseShellExecute = false;
             process.StartInfo.RedirectStandardOutput = true;
             process.Start();
+            // The output is read to its end before the wait, so that the utility never blocks on
+            // a full pipe.
+            string output = await process.StandardOutput.ReadToEndAsync();
             process.WaitForExit();
-            await process.StandardOutput.ReadToEndAsync();
+
+            // A failed update shows the utility's message and stays on this page.
+            if (process.ExitCode != 0)
+            {
+                MessageBox.Show(this, output, Text);
+                return;
+            }
 
             progressBar1.Value = progressBar1.Maximum;
 

@@ -154,6 +154,7 @@ namespace Quarolix.KeyCab
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.wizardControl1);
             this.Name = "UpdateFirmwareWizard";
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.UpdateFirmwareWizard_FormClosed);
             this.Load += new System.EventHandler(this.UpdateFirmwareWizard_Load);
             ((System.ComponentModel.ISupportInitialize)(this.wizardControl1)).EndInit();
             this.pageSelectFile.ResumeLayout(false);

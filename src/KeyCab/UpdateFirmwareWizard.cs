@@ -9,6 +9,8 @@ namespace Quarolix.KeyCab
 {
     public partial class UpdateFirmwareWizard : Form
     {
+        private CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
+
         public UpdateFirmwareWizard()
         {
             InitializeComponent();
@@ -25,6 +27,12 @@ namespace Quarolix.KeyCab
             }
         }
 
+        private void UpdateFirmwareWizard_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            // Ends the wait for the remote, which releases the dongle.
+            cancellationTokenSource.Cancel();
+        }
+
         private void btnBrowse_Click(object sender, EventArgs e)
         {
             DialogResult k = openHexFileDialog.ShowDialog(this);
@@ -39,18 +47,27 @@ namespace Quarolix.KeyCab
 
         private async void pageButtonPress_Initialize(object sender, AeroWizard.WizardPageInitEventArgs e)
         {
-            string path = txtHexFile.Text;
-            byte[] bytes = File.ReadAllBytes(path);
+            try
+            {
+                string path = txtHexFile.Text;
+                byte[] bytes = File.ReadAllBytes(path);
 
-            // Pad image to nearest 1024
-            int totalBlocks = (bytes.Length + 1023) / 1024;
-            // Round up to whole 1024-byte blocks, with the tail left zero. For example, 2500 bytes
-            // gives 3 blocks, a 3072-byte blob and 572 zero bytes. An empty file gives an empty
-            // blob.
-            byte[] hwBlob = new byte[totalBlocks * 1024];
-            Array.Copy(bytes, hwBlob, bytes.Length);
+                // Pad image to nearest 1024
+                int totalBlocks = (bytes.Length + 1023) / 1024;
+                // Round up to whole 1024-byte blocks, with the tail left zero. For example, 2500 bytes
+                // gives 3 blocks, a 3072-byte blob and 572 zero bytes. An empty file gives an empty
+                // blob.
+                byte[] hwBlob = new byte[totalBlocks * 1024];
+                Array.Copy(bytes, hwBlob, bytes.Length);
 
-            await DoUpdate(hwBlob, CancellationToken.None);
+                await DoUpdate(hwBlob, cancellationTokenSource.Token);
+            }
+            catch (OperationCanceledException) { }
+            catch (Exception x)
+            {
+                // A failed read or update shows its message; the wizard stays where it is.
+                MessageBox.Show(this, x.Message, Text);
+            }
         }
 
         private async Task DoUpdate(byte[] blob, CancellationToken cancellationToken)

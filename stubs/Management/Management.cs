@@ -32,18 +32,23 @@ namespace System.Management
 		public IEnumerator GetEnumerator() { return properties.Values.GetEnumerator(); }
 	}
 
-	public class ManagementBaseObject
+	public class ManagementBaseObject : IDisposable
 	{
+		public void Dispose() { }
 		public PropertyDataCollection Properties { get; } = new PropertyDataCollection();
 		public object this[string name] { get { return Properties[name]?.Value; } }
 	}
 
 	public class ManagementObject : ManagementBaseObject { }
 
-	public class ManagementObjectCollection : List<ManagementObject> { }
-
-	public class ManagementObjectSearcher
+	public class ManagementObjectCollection : List<ManagementObject>, IDisposable
 	{
+		public void Dispose() { }
+	}
+
+	public class ManagementObjectSearcher : IDisposable
+	{
+		public void Dispose() { }
 		/// <summary>Every query is taken as one for Win32_SerialPort, the only class this stand-in has.</summary>
 		public ManagementObjectSearcher(string query) { }
 

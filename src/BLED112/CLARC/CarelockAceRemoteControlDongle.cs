@@ -30,43 +30,51 @@ namespace Quarolix.BLED112.CLARC
 
         /// <summary>
         /// Completes with the first connection that reports both a serial number and a firmware
-        /// version. A cancelled token makes the awaited task throw TaskCanceledException.
+        /// version. A cancelled token makes the awaited task throw TaskCanceledException, and a
+        /// failed read throws its exception.
         /// </summary>
         public async Task<ClarcDeviceInfo> WaitForDevice(CancellationToken cancellationToken)
         {
             var tcs = new TaskCompletionSource<ClarcDeviceInfo>();
 
-            // Async void lambda: an exception from a read escapes to the event source rather than
-            // to this task. Every connection arriving while subscribed runs this handler, so reads
-            // can overlap.
+            // Async void lambda: an exception from a read is handed to this task, so that it does
+            // not escape to the event source. Every connection arriving while subscribed runs this
+            // handler, so reads can overlap.
             EventHandler<StatusEventArgs> handler = async (s, args) =>
             {
-                var info = new InformationService(this);
-                string serialNo = await info.GetSerialnumber(args.connection);
-
-                string fwRev = await info.GetFwRev(args.connection);
-
-                var battery = await info.GetBattery(args.connection);
-
-                // Battery state alone is not enough to accept a device; drop the link and restart
-                // the scan so another connection can raise NewConnection.
-                if (fwRev == null || serialNo == null)
+                try
                 {
-                    await DisconnectAsync(args.connection);
-                    await SetupAsync();
-                    return;
+                    var info = new InformationService(this);
+                    string serialNo = await info.GetSerialnumber(args.connection);
+
+                    string fwRev = await info.GetFwRev(args.connection);
+
+                    var battery = await info.GetBattery(args.connection);
+
+                    // Battery state alone is not enough to accept a device; drop the link and restart
+                    // the scan so another connection can raise NewConnection.
+                    if (fwRev == null || serialNo == null)
+                    {
+                        await DisconnectAsync(args.connection);
+                        await SetupAsync();
+                        return;
+                    }
+
+                    // TrySetResult so a second connection finishing after the first, or after
+                    // cancellation, is ignored.
+                    tcs.TrySetResult(new ClarcDeviceInfo()
+                    {
+                        Serial = serialNo,
+                        Version = fwRev,
+                        BatteryLevel = battery.level_mV,
+                        BatteryLow = battery.is_low,
+                        BtAddr = args.address.Reverse().ToArray()
+                    });
                 }
-
-                // TrySetResult so a second connection finishing after the first, or after
-                // cancellation, is ignored.
-                tcs.TrySetResult(new ClarcDeviceInfo()
+                catch (Exception x)
                 {
-                    Serial = serialNo,
-                    Version = fwRev,
-                    BatteryLevel = battery.level_mV,
-                    BatteryLow = battery.is_low,
-                    BtAddr = args.address.Reverse().ToArray()
-                });
+                    tcs.TrySetException(x);
+                }
             };
 
             try

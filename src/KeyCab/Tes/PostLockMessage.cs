@@ -27,7 +27,7 @@ namespace Quarolix.KeyCab.Tes
 		}
 
 		public string PersonnelID { get { return Get(); } set { Set(value); } }
-		public DateTime LockTime { get { return DateTime.ParseExact(Get(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture); } set { Set(value.ToString("yyyyMMddHHmmss")); } }
+		public DateTime LockTime { get { return DateTime.ParseExact(Get(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture); } set { Set(value.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture)); } }
 		public string DeviceAddress { get { return Get(); } set { Set(value); } }
 		public string Event { get { return Get(); } set { Set(value); } }
 		public string Result { get { return Get(); } set { Set(value); } }

@@ -29,7 +29,7 @@ namespace Quarolix.KeyCab.Tes
 		public DateTime DateTime
 		{
 			get { return root.Element("DateTime").Value == null ? default(DateTime) : DateTime.ParseExact(root.Element("DateTime").Value,"yyyyMMddHHmmss",CultureInfo.InvariantCulture); }
-			set { root.Element("DateTime").SetValue(value.ToString("yyyyMMddHHmmss")); }
+			set { root.Element("DateTime").SetValue(value.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture)); }
 		}
 
 		/// <summary>
@@ -40,7 +40,7 @@ namespace Quarolix.KeyCab.Tes
 			private DateTime Value { get; set; }
 			public override string ToString()
 			{
-				return Value.ToString("yyyyMMddHHmmss");
+				return Value.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 			}
 			public static implicit operator DateTimeFormatWrapper(DateTime dt)
 			{
