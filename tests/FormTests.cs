@@ -16,6 +16,12 @@ namespace Quarolix.KeyCab.Tests
 
 		private static readonly string FirmwareFile = Path.Combine(Path.GetDirectoryName(typeof(FormTests).Assembly.Location), "CLARC", "CareLock ACE Remote Control 1.3.0.bin");
 
+		private static void ChooseGroups(WizardRun run)
+		{
+			run.Until(() => run.Wizard.SelectedPage.AllowNext);
+			run.Wizard.NextPage();
+		}
+
 		private static void ChooseFirmware(WizardRun run)
 		{
 			run.Form.Controls.Find("txtHexFile", true).Single().Text = FirmwareFile;
@@ -57,7 +63,7 @@ namespace Quarolix.KeyCab.Tests
 				Assert.Equal(new Point(40, 30), form.Location);
 			}
 		}
-	
+
 		[Fact]
 		public void WizardsWithoutADongleSaySoInsteadOfWaiting()
 		{
@@ -68,8 +74,7 @@ namespace Quarolix.KeyCab.Tests
 
 				using (var run = new WizardRun(new CheckOutWizard()))
 				{
-					run.Until(() => run.Wizard.SelectedPage.AllowNext);
-					run.Wizard.NextPage();
+					ChooseGroups(run);
 					run.Until(() => run.Page == "Check-out failed");
 				}
 
@@ -106,7 +111,7 @@ namespace Quarolix.KeyCab.Tests
 			{
 				(new RegisterWizard(), run => { }),
 				(new CheckInWizard(), run => { }),
-				(new CheckOutWizard(), run => { run.Until(() => run.Wizard.SelectedPage.AllowNext); run.Wizard.NextPage(); }),
+				(new CheckOutWizard(), ChooseGroups),
 				(new UpdateFirmwareWizard(), ChooseFirmware)
 			};
 			foreach (var (form, toButton) in wizards)

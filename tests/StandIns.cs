@@ -162,6 +162,7 @@ namespace Quarolix.KeyCab.Tests
 		/// <summary>Runs the action with no dongle to be found: the ports folder is an empty one.</summary>
 		public void WithoutDongle(Action action)
 		{
+			var ports = Environment.GetEnvironmentVariable("KEYCAB_PORTS");
 			Directory.CreateDirectory(Path.Combine(Folder, "none"));
 			Environment.SetEnvironmentVariable("KEYCAB_PORTS", Path.Combine(Folder, "none"));
 			try
@@ -170,7 +171,7 @@ namespace Quarolix.KeyCab.Tests
 			}
 			finally
 			{
-				Environment.SetEnvironmentVariable("KEYCAB_PORTS", Path.Combine(Folder, "ports"));
+				Environment.SetEnvironmentVariable("KEYCAB_PORTS", ports);
 			}
 		}
 
