@@ -37,13 +37,13 @@ namespace Quarolix.BLED112
                 base_uuid[12] = (byte)(uuid & 0xff);
                 base_uuid[13] = (byte)(uuid >> 8);
 
-                var char_uuid = this.Where(n => n.uuid.SequenceEqual(base_uuid));
+                var matching = this.Where(n => n.uuid.SequenceEqual(base_uuid));
 
-                if (char_uuid.Any())
+                if (matching.Any())
                 {
                     // Single throws if two characteristics share the UUID; null is returned when
                     // none match.
-                    return char_uuid.Single();
+                    return matching.Single();
                 }
 
                 return null;

@@ -31,7 +31,7 @@ namespace Quarolix.KeyCab
         }
 
 
-        private void CheckOutWizard_Load(object sender, EventArgs e)
+        private void CheckInWizard_Load(object sender, EventArgs e)
         {
             // Centre over the owner only when one was given.
             if (Owner != null)
@@ -211,7 +211,7 @@ namespace Quarolix.KeyCab
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Name = "CheckInWizard";
             this.FormClosed += new FormClosedEventHandler(this.CheckInWizard_FormClosed);
-            this.Load += new EventHandler(this.CheckOutWizard_Load);
+            this.Load += new EventHandler(this.CheckInWizard_Load);
             ((ISupportInitialize)(this.wizardControl1)).EndInit();
             this.pageButtonPress.ResumeLayout(false);
             this.pageButtonPress.PerformLayout();

@@ -109,10 +109,10 @@ namespace Quarolix.KeyCab
                 LoadingGroups = true;
                 // If this await fails, the wizard moves to the error page; a cancelled download
                 // has already left this page or closed the wizard.
-                var t = await CheckOutProcess.DownloadGroups(cancellationTokenSource.Token);
+                var teams = await CheckOutProcess.DownloadGroups(cancellationTokenSource.Token);
 
                 groupCheckList.Items.Clear();
-                foreach (var team in t)
+                foreach (var team in teams)
                 {
                     // Every group starts checked.
                     groupCheckList.Items.Add(team, true);

@@ -23,11 +23,11 @@ namespace Quarolix.KeyCab
 			var on_screen = Screen.AllScreens.Any(s => s.Bounds.IntersectsWith(window_caption));
 			if (!on_screen)
 			{
-				var point_near = Screen.PrimaryScreen.WorkingArea;
-				var point_center = new Point(point_near.Left + point_near.Width / 2, (int)(point_near.Top + point_near.Height * 0.4));
+				var working_area = Screen.PrimaryScreen.WorkingArea;
+				var point_center = new Point(working_area.Left + working_area.Width / 2, (int)(working_area.Top + working_area.Height * 0.4));
 				location = new Point(point_center.X - form.Width / 2, point_center.Y - form.Height / 2);
-				if (location.Y < point_near.Top)
-					location.Y = point_near.Top;
+				if (location.Y < working_area.Top)
+					location.Y = working_area.Top;
 			}
 			form.Location = location;
 		}

@@ -73,7 +73,7 @@ namespace Quarolix.KeyCab
         private async Task DoUpdate(byte[] blob, CancellationToken cancellationToken)
         {
             CarelockAceRemoteControlDongle usb = new CarelockAceRemoteControlDongle();
-            KeycabService fw = null;
+            KeycabService service = null;
             try
             {
                 // The user cannot press Next on the updating page; only the NextPage calls below
@@ -96,12 +96,12 @@ namespace Quarolix.KeyCab
                 // progressBar2.
                 Progress<int> progress = new Progress<int>(ReportProgress);
 
-                fw = await KeycabService.CreateAsync(usb);
-                bool success = await fw.UpdateFirmware(blob, cancellationToken, progress);
+                service = await KeycabService.CreateAsync(usb);
+                bool success = await service.UpdateFirmware(blob, cancellationToken, progress);
 
                 // The reboot runs whether or not the upload succeeded. The result is acted on only
                 // after the device reappears.
-                await fw.Reboot();
+                await service.Reboot();
 
                 await usb.SetupAsync();
 
@@ -110,7 +110,7 @@ namespace Quarolix.KeyCab
 
                 if (success)
                 {
-                    await fw.Reboot();
+                    await service.Reboot();
 
                     // Move to the "Update successful" page
                     wizardControl1.NextPage();

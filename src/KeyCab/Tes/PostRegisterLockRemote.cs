@@ -5,19 +5,19 @@ namespace Quarolix.KeyCab.Tes
 {
 	class PostRegisterLockRemote : Post
 	{
-		XElement lock_message;
+		XElement register_lock_remote;
 		public PostRegisterLockRemote()
 		{
-			data.Add(lock_message = new XElement("RegisterLockRemote"));
+			data.Add(register_lock_remote = new XElement("RegisterLockRemote"));
 		}
 		private string Get([CallerMemberName] string name = null) {
-			var elem = lock_message.Element(name);
+			var elem = register_lock_remote.Element(name);
 			if (elem == null)
 				return null;
 			return elem.Value;
 		}
 		private void Set(string value, [CallerMemberName] string name = null) {
-			lock_message.SetElementValue(name,value);
+			register_lock_remote.SetElementValue(name,value);
 		}
 
 		public string SerialNumber { get { return Get(); } set { Set(value); } }

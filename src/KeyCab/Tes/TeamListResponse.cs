@@ -10,7 +10,7 @@ namespace Quarolix.KeyCab.Tes
             : base(xml)
         { }
 
-        public string PeronnelID
+        public string PersonnelID
         {
             get { return dataresponse.Element("PersonnelID").Value; }
         }
@@ -24,7 +24,7 @@ namespace Quarolix.KeyCab.Tes
                 {
                     TeamID = team.Element("TeamID").Value, 
                     Name = team.Element("Name").Value
-                }); ;
+                });
             }
         }
 
