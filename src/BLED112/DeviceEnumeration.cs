@@ -122,14 +122,12 @@ namespace Quarolix.BLED112
 
             foreach (var p in ports)
             {
-                var pc = p;
-                var properties = pc.Properties;
-                var a = from pd in properties.Cast<PropertyData>()
-                        where pd.Value != null
-                        select pd;
-                var b = a.ToDictionary(pd => pd.Name, pd => pd.Value.ToString());
+                var properties = p.Properties;
+                var with_value = from pd in properties.Cast<PropertyData>()
+                                 where pd.Value != null
+                                 select pd;
 
-                yield return b;
+                yield return with_value.ToDictionary(pd => pd.Name, pd => pd.Value.ToString());
             }
         }
     }

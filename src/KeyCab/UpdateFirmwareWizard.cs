@@ -35,8 +35,7 @@ namespace Quarolix.KeyCab
 
         private void btnBrowse_Click(object sender, EventArgs e)
         {
-            DialogResult k = openHexFileDialog.ShowDialog(this);
-            if (k == DialogResult.OK)
+            if (openHexFileDialog.ShowDialog(this) == DialogResult.OK)
                 txtHexFile.Text = openHexFileDialog.FileName;
         }
 

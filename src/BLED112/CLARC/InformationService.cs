@@ -121,7 +121,7 @@ namespace Quarolix.BLED112.CLARC
                 byte low = data[4];
 
                 // Any nonzero flag byte counts as low, not only 1.
-                return new BatteryState() { level_mV = level, is_low = (low == 0) ? false : true };
+                return new BatteryState() { level_mV = level, is_low = low != 0 };
             }
             else
             {

@@ -33,8 +33,7 @@ namespace Quarolix.KeyCab.CLARC
             {
                 return new KeyEntry()
                 {
-                    addr = new byte[] { (byte)(0x39L), (byte)(0x4EL), (byte)(0x02L), (byte)(0x88L), (byte)(0xE2L),
-                        (byte)(0x18L) },
+                    addr = new byte[] { 0x39, 0x4E, 0x02, 0x88, 0xE2, 0x18 },
                     key = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00,
                         0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 },
                     valid_from = new byte[] { 0x00, 0x00, 0x00, 0x00 },
@@ -78,14 +77,12 @@ namespace Quarolix.KeyCab.CLARC
                 uint validfrom_raw = (uint)validfrom_seconds.TotalSeconds;
                 // BitConverter uses the machine's byte order, which is little-endian on usual
                 // Windows hardware.
-                byte[] validfrom_bytes = BitConverter.GetBytes(validfrom_raw);
-                this.valid_from = validfrom_bytes;
+                this.valid_from = BitConverter.GetBytes(validfrom_raw);
 
                 validuntil_date = System.DateTime.ParseExact(ValidUntil, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
                 validuntil_date = validuntil_date.ToUniversalTime();
                 uint validuntil_raw = (uint)(validuntil_date - START_OF_TIME).TotalSeconds;
-                byte[] validuntil_bytes = BitConverter.GetBytes(validuntil_raw);
-                this.valid_to = validuntil_bytes;
+                this.valid_to = BitConverter.GetBytes(validuntil_raw);
 
                 // 12 hex characters give the 6 address bytes. Non-hex characters make
                 // Convert.ToByte throw, which also ends as an invalid entry.

@@ -10,9 +10,7 @@ namespace Quarolix.KeyCab.Tes
 		{
 			var md5 = new MD5Cng();
 			byte[] md5_bytes = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(pwd));
-			var md5_hex = new SoapHexBinary(md5_bytes);
-			var hash_string = md5_hex.ToString();
-			return hash_string;
+			return new SoapHexBinary(md5_bytes).ToString();
 		}
 
 		const string PublicKey = "<RSAKeyValue><Modulus>wtOz2xzmk0qiu8C+x8CL9F0YmxcXoEL1rSJ3El7HLVvBY2iuNvYvRGjl2bICwC/ec+ZiI1+uRgLaemB+2+Xejw==</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";

@@ -12,8 +12,7 @@ namespace Quarolix.KeyCab.Tes
 		}
 		internal new static Response FromXml(XElement xml)
 		{
-			var root = xml;
-			if (root.Name != "Response") return new UnknownResponse(xml);
+			if (xml.Name != "Response") return new UnknownResponse(xml);
 			var dataelement = xml.Element("Data");
 			if (dataelement == null) return new UnknownResponse(xml);
 			if (!dataelement.Elements().Any())  return new UnknownResponse(xml);

@@ -9,8 +9,7 @@ namespace Quarolix.KeyCab.Tes
 		public static MELoginResponse Current { get; private set; }
 		private string Field(string name)
 		{
-			var melr = root.Element("Data");
-			var xelement = melr.Elements().FirstOrDefault();
+			var xelement = data.Elements().FirstOrDefault();
 			if (xelement == null)
 				return null;
 			var elem = xelement.Element(name);

@@ -52,7 +52,7 @@ namespace Quarolix.KeyCab.Tes
 			}
 			public static implicit operator DateTimeFormatWrapper(string formattedString)
 			{
-				return (DateTimeFormatWrapper)System.DateTime.ParseExact(formattedString, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+				return System.DateTime.ParseExact(formattedString, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 			}
 		}
 

@@ -32,12 +32,10 @@ namespace Quarolix.KeyCab.Tes
 		{
 			try
 			{
-				XElement root = xml;
-
-				if (root.Name == "Ack")
+				if (xml.Name == "Ack")
 					return new Ack(xml);
 
-				if (root.Name == "Response")
+				if (xml.Name == "Response")
 				{
 					XElement data = xml.Element("Data");
 					if (data == null) return new UnknownResponse(xml);
