@@ -48,26 +48,24 @@ public class CheckInProcess
 
 					// Post logs to TES, and erase remote control only once TES has them:
 					progress?.Report(new CheckInProgress(CheckInState.Erasing));
-					var postLogsTask = Tes.TESConnection.Current.PostLogsAsync(
+					await Tes.TESConnection.Current.PostLogsAsync(
 						logs, cancellationToken);
-					await postLogsTask;
 					var eraseAllTask = service.EraseAll();
-					var combinedTask = Task.WhenAll(postLogsTask, eraseAllTask);
 
 					// Show progress meter while waiting for the erase to
 					// finish:
 					const int TASK_TIME_MS = 5000;
 					int progressActual = 50;
 					// The meter runs from 50 to 98 in steps of 2, which is 25 passes. Each pass
-					// waits at most 200 ms (5000 / 25), so about 5 s in all. Once both tasks
-					// finish, WhenAny returns at once and the remaining steps are reported without
+					// waits at most 200 ms (5000 / 25), so about 5 s in all. Once the erase
+					// finishes, WhenAny returns at once and the remaining steps are reported without
 					// delay.
 					while (progressActual < 100)
 					{
 						// WhenAny does not throw when a task faults. Failures from erasing
 						// surface only at the await below.
 						await Task.WhenAny(
-							combinedTask, Task.Delay(TASK_TIME_MS / 25));
+							eraseAllTask, Task.Delay(TASK_TIME_MS / 25));
 						progress?.Report(new CheckInProgress(CheckInState.Erasing, progressActual));
 						progressActual += 2;
 					}
@@ -77,7 +75,6 @@ public class CheckInProcess
 
 					// The logs are posted:
 					progress?.Report(new CheckInProgress(CheckInState.Uploading));
-					await postLogsTask;
 
 					// Metrics: log remote-unit check-in details:
 					await Tes.TESConnection.Current.LogRemoteAsync(
